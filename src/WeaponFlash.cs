@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class WeaponFlash : MonoBehaviour 
+{
+    public ParticleSystem FlashParticleSystem;
+
+	public void Fire()
+    {
+        FlashParticleSystem.Play(true);
+    }
+}
