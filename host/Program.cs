@@ -74,8 +74,11 @@ public static class Program
                 Engine.Hold(words[1], words[0] == "hold");
                 return;
             case "look":
-                Transform player = FirstPersonController.Instance.transform;
-                player.forward = new Vector3(Number(words[1]), Number(words[2]), Number(words[3])) - FirstPersonController.Instance.weapon.transform.position;
+                // The player turns about y; its camera tilts too.
+                Transform camera = FirstPersonController.Instance.weapon.transform;
+                Vector3 direction = new Vector3(Number(words[1]), Number(words[2]), Number(words[3])) - camera.position;
+                FirstPersonController.Instance.transform.forward = new Vector3(direction.x, 0, direction.z);
+                camera.forward = direction;
                 return;
             case "click":
                 if(words.Length == 4)
@@ -130,6 +133,8 @@ public static class Program
                 screen.AppendFormat(CultureInfo.InvariantCulture, " alpha={0:0.##}", ((CanvasGroup)c).alpha);
             if(c is Camera)
                 screen.AppendFormat(CultureInfo.InvariantCulture, " fov={0:0.##}", ((Camera)c).fieldOfView);
+            if(c is ParticleSystem && ((ParticleSystem)c).timesPlayed > 0)
+                screen.Append(" played=").Append(((ParticleSystem)c).timesPlayed);
             if(c is LineRenderer && ((LineRenderer)c).positions.Length > 0)
                 screen.Append(" line=").Append(string.Join(" ", ((LineRenderer)c).positions));
         }

@@ -65,6 +65,8 @@ public class NetworkServer : MonoBehaviour {
 
     [RPC]
     private void EndRound() {
+        // Scores holds one round's scores.
+        Scores.Clear();
         var playerData = FindObjectsOfType<NetworkedPlayerData>();
         foreach (var data in playerData)
             Scores.Add(new PlayerScore(data.Name, data.Kills, data.Deaths, data.Color));

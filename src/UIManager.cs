@@ -81,7 +81,7 @@ public class UIManager : MonoBehaviour
 
     /// <summary>
     /// Both canvases are active during the cross-fade, and only the source is disabled at the end.
-    /// Alpha lags one step behind time, so the target ends just below 1.
+    /// Alpha lags one step behind time, so the target is set to 1 once the fade is over.
     /// </summary>
     IEnumerator FadeCanvas(Canvas from, Canvas to)
     {
@@ -108,7 +108,7 @@ public class UIManager : MonoBehaviour
             fromCanvasGroup.alpha = 1 - pct;
             toCanvasGroup.alpha = pct;
         }
-
+        toCanvasGroup.alpha = 1;
 
         from.gameObject.SetActive(false);
     }

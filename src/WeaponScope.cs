@@ -57,6 +57,12 @@ public class WeaponScope : MonoBehaviour {
             yield return new WaitForEndOfFrame();
         }
 
+        // A zoom that ran to its end reaches its target; one turned around midway stays where it was.
+        if(_isZooming)
+        {
+            scopeHud.Alpha = 1;
+            _playerCam.fieldOfView = zoomFOV;
+        }
         scopeHud.StopZoomAudio();
     }
     
@@ -83,6 +89,8 @@ public class WeaponScope : MonoBehaviour {
             yield return new WaitForEndOfFrame();
         }
 
+        if(!_isZooming)
+            _playerCam.fieldOfView = originalFOV;
         scopeHud.StopZoomAudio();
         // Hides the HUD only if zoom was not turned on again during the fade.
         scopeHud.Visible = _isZooming;
