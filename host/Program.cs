@@ -70,8 +70,10 @@ public static class Program
                 Console.Write(Screen());
                 return;
             case "hold":
+                Engine.HeldButtons.Add(words[1]);
+                return;
             case "letgo":
-                Engine.Hold(words[1], words[0] == "hold");
+                Engine.HeldButtons.Remove(words[1]);
                 return;
             case "look":
                 // The player turns about y; its camera tilts too.

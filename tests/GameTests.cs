@@ -68,6 +68,7 @@ public class GameTests
     [Fact]
     public void TheRoundEndsInTheScoresOfThatRoundOnly()
     {
+        Game.Start(0);
         NetworkedPlayer prefab = Engine.Prefab("NetworkedPlayer").GetComponent<NetworkedPlayer>();
         prefab.GameTime = 2;
         try
