@@ -27,24 +27,29 @@ public static class Program
 
         Stopwatch clock = Stopwatch.StartNew();
         double last = 0, waitUntil = 0;
-        while(true)
+        bool running = true;
+        while(running)
         {
             double now = clock.Elapsed.TotalSeconds;
-            Engine.Step((float)(now - last));
+            Engine.Step((float)(now - last), () =>
+            {
+                string line;
+                if(now < waitUntil)
+                    return;
+                if(lines.TryTake(out line))
+                {
+                    if(line.Trim() == "quit")
+                        running = false;
+                    else if(line.StartsWith("wait "))
+                        waitUntil = now + Number(line.Substring(5));
+                    else
+                        Run(line);
+                }
+                else if(lines.IsCompleted)
+                    running = false;
+            });
             last = now;
             Thread.Sleep(Math.Max(0, 16 - (int)((clock.Elapsed.TotalSeconds - now) * 1000)));
-            string line;
-            if(clock.Elapsed.TotalSeconds >= waitUntil && lines.TryTake(out line))
-            {
-                if(line.Trim() == "quit")
-                    break;
-                if(line.StartsWith("wait "))
-                    waitUntil = clock.Elapsed.TotalSeconds + Number(line.Substring(5));
-                else
-                    Run(line);
-            }
-            else if(lines.IsCompleted && clock.Elapsed.TotalSeconds >= waitUntil)
-                break;
         }
         Network.Disconnect();
     }

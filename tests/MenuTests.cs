@@ -15,9 +15,9 @@ public class MenuTests
         Assert.Contains("HostPanel", Program.Screen());
         Assert.DoesNotContain("MainPanel", Program.Screen());
 
-        Assert.Contains("sound: ui click", Game.Do("click Back", "click Join"));
+        Game.Do("click Back", "click Join");
         Assert.Contains("JoinPanel", Program.Screen());
-        Game.Do("click Back");
+        Assert.Contains("sound: ui click", Game.Do("click Back"));
         Assert.Contains("MainPanel", Program.Screen());
         Assert.DoesNotContain("JoinPanel", Program.Screen());
     }

@@ -52,18 +52,12 @@ namespace UnityEngine
     /// Messages are taken in on the frame loop and wait while a level loads.</summary>
     public static class Network
     {
-        class Peer
-        {
-            public TcpClient client;
-            public BinaryWriter writer;
-        }
-
         internal static int _me;
-        static int _lastView, _lastPeer;
+        static int _lastView, _lastTcpClient;
         static float _nextSerialize;
         static TcpListener _listener;
-        static readonly List<Peer> _peers = new List<Peer>();
-        static readonly ConcurrentQueue<KeyValuePair<Peer, object[]>> _inbox = new ConcurrentQueue<KeyValuePair<Peer, object[]>>();
+        static readonly List<TcpClient> _peers = new List<TcpClient>();
+        static readonly ConcurrentQueue<KeyValuePair<TcpClient, object[]>> _inbox = new ConcurrentQueue<KeyValuePair<TcpClient, object[]>>();
         static readonly Dictionary<int, NetworkView> _views = new Dictionary<int, NetworkView>();
         static readonly List<object[]> _buffer = new List<object[]>();
 
@@ -113,8 +107,8 @@ namespace UnityEngine
             if(_listener != null)
                 _listener.Stop();
             _listener = null;
-            foreach(Peer peer in _peers)
-                peer.client.Close();
+            foreach(TcpClient peer in _peers)
+                peer.Close();
             _peers.Clear();
             _inbox.Clear();
             isServer = isClient = false;
@@ -134,13 +128,12 @@ namespace UnityEngine
             }) { IsBackground = true }.Start();
         }
 
-        static void Enqueue(Peer from, params object[] message) { _inbox.Enqueue(new KeyValuePair<Peer, object[]>(from, message)); }
+        static void Enqueue(TcpClient from, params object[] message) { _inbox.Enqueue(new KeyValuePair<TcpClient, object[]>(from, message)); }
 
         /// <summary>Reads a peer's messages into the inbox until it closes.</summary>
         static void Open(TcpClient client)
         {
-            Peer peer = new Peer { client = client, writer = new BinaryWriter(client.GetStream()) };
-            Enqueue(peer, "open");
+            Enqueue(client, "open");
             Background(() =>
             {
                 BinaryReader reader = new BinaryReader(client.GetStream());
@@ -156,21 +149,21 @@ namespace UnityEngine
                                 : type == 'v' ? new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle())
                                 : (object)new Quaternion(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
                         }
-                        Enqueue(peer, message);
+                        Enqueue(client, message);
                     }
                 }
                 finally
                 {
-                    Enqueue(peer, "drop");
+                    Enqueue(client, "drop");
                 }
             });
         }
 
-        static void Write(Peer peer, object[] message)
+        static void Write(TcpClient peer, object[] message)
         {
-            BinaryWriter w = peer.writer;
             try
             {
+                BinaryWriter w = new BinaryWriter(peer.GetStream());
                 w.Write(message.Length);
                 foreach(object o in message)
                 {
@@ -182,7 +175,7 @@ namespace UnityEngine
                 }
                 w.Flush();
             }
-            catch(IOException)
+            catch(Exception)
             {
                 _peers.Remove(peer);
             }
@@ -190,12 +183,12 @@ namespace UnityEngine
 
         internal static void Poll()
         {
-            KeyValuePair<Peer, object[]> item;
+            KeyValuePair<TcpClient, object[]> item;
             while(!Engine.Loading && _inbox.TryDequeue(out item))
                 Handle(item.Key, item.Value);
         }
 
-        static void Handle(Peer from, object[] message)
+        static void Handle(TcpClient from, object[] message)
         {
             string kind = (string)message[0];
             NetworkView view = null;
@@ -209,7 +202,7 @@ namespace UnityEngine
                 _peers.Add(from);
                 if(isServer)
                 {
-                    Write(from, new object[] { "hello", ++_lastPeer });
+                    Write(from, new object[] { "hello", ++_lastTcpClient });
                     foreach(object[] buffered in _buffer.ToArray())
                         Write(from, buffered);
                 }
@@ -268,11 +261,11 @@ namespace UnityEngine
                     Engine.Send(c, name, args);
         }
 
-        static void Send(object[] message, bool buffered, Peer except = null)
+        static void Send(object[] message, bool buffered, TcpClient except = null)
         {
             if(buffered && isServer)
                 _buffer.Add(message);
-            foreach(Peer peer in _peers.ToArray())
+            foreach(TcpClient peer in _peers.ToArray())
                 if(peer != except)
                     Write(peer, message);
         }
