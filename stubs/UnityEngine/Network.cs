@@ -53,7 +53,7 @@ namespace UnityEngine
     public static class Network
     {
         internal static int _me;
-        static int _lastView, _lastTcpClient;
+        static int _lastView, _lastPeer;
         static float _nextSerialize;
         static TcpListener _listener;
         static readonly List<TcpClient> _peers = new List<TcpClient>();
@@ -202,7 +202,7 @@ namespace UnityEngine
                 _peers.Add(from);
                 if(isServer)
                 {
-                    Write(from, new object[] { "hello", ++_lastTcpClient });
+                    Write(from, new object[] { "hello", ++_lastPeer });
                     foreach(object[] buffered in _buffer.ToArray())
                         Write(from, buffered);
                 }
