@@ -5,7 +5,7 @@ static public class ResourceHelper
     static private readonly GameObject _bulletHolePrefab;
     static private readonly GameObject _bloodSpillPrefab;
 
-    static private readonly Transform _fxHolder;
+    static private Transform _fxHolder;
 
     /// <summary>
     /// Loads from Resources once on first use and makes one shared parent for all effects.
@@ -18,10 +18,23 @@ static public class ResourceHelper
         _fxHolder = new GameObject("FX Holder").transform;
     }
 
+    /// <summary>
+    /// The shared parent. A level load destroys it with the scene, so it is made anew.
+    /// </summary>
+    static private Transform FxHolder
+    {
+        get
+        {
+            if (_fxHolder == null)
+                _fxHolder = new GameObject("FX Holder").transform;
+            return _fxHolder;
+        }
+    }
+
     static public void SpawnBlood(Vector3 position)
     {
         GameObject go = (GameObject)GameObject.Instantiate(_bloodSpillPrefab, position, Quaternion.identity);
-        go.transform.parent = _fxHolder;
+        go.transform.parent = FxHolder;
         GameObject.Destroy(go, 5);
     }
 
@@ -32,7 +45,7 @@ static public class ResourceHelper
         position -= normal * 0.01f;
         GameObject hole = (GameObject)GameObject.Instantiate(_bulletHolePrefab, position, Quaternion.identity);
         hole.transform.forward = normal;
-        hole.transform.parent = _fxHolder;
+        hole.transform.parent = FxHolder;
         // Holes are removed after 20 seconds and blood after 5, so effects do not pile up.
         GameObject.Destroy(hole, 20);
     }

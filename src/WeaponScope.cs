@@ -35,10 +35,12 @@ public class WeaponScope : MonoBehaviour {
         scopeHud.StopZoomAudio();
 
         _isZooming = true;
+        // Starts from the current field of view, which may be partway through the zoom-out.
+        float initialFOV = _playerCam.fieldOfView;
         float elapsedTime = 0.0f;
         // The duration follows from the speed. For example, from 60 to 10 at 100 per second takes
         // 0.5 s. A zoomSpeed of zero gives infinity.
-        float animationTime = Mathf.Abs(zoomFOV - originalFOV) / zoomSpeed;
+        float animationTime = Mathf.Abs(zoomFOV - initialFOV) / zoomSpeed;
 
         scopeHud.Visible = _isZooming;
         scopeHud.PlayZoomInAudio();
@@ -52,18 +54,19 @@ public class WeaponScope : MonoBehaviour {
 
             elapsedTime += Time.deltaTime;
 
-            _playerCam.fieldOfView = Mathf.Lerp(originalFOV, zoomFOV, animationPct);
+            _playerCam.fieldOfView = Mathf.Lerp(initialFOV, zoomFOV, animationPct);
 
             yield return new WaitForEndOfFrame();
         }
 
-        // A zoom that ran to its end reaches its target; one turned around midway stays where it was.
+        // A zoom that ran to its end reaches its target and stops its sound; one turned around
+        // midway leaves both to the zoom-out.
         if(_isZooming)
         {
             scopeHud.Alpha = 1;
             _playerCam.fieldOfView = zoomFOV;
+            scopeHud.StopZoomAudio();
         }
-        scopeHud.StopZoomAudio();
     }
     
     private IEnumerator ZoomOutCORO()
@@ -90,8 +93,10 @@ public class WeaponScope : MonoBehaviour {
         }
 
         if(!_isZooming)
+        {
             _playerCam.fieldOfView = originalFOV;
-        scopeHud.StopZoomAudio();
+            scopeHud.StopZoomAudio();
+        }
         // Hides the HUD only if zoom was not turned on again during the fade.
         scopeHud.Visible = _isZooming;
     }

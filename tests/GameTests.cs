@@ -53,10 +53,13 @@ public class GameTests
     [Fact]
     public void AShotAtTheWallLeavesAHoleAndOneAtTheSkyNone()
     {
+        // An effect of an earlier level, whose holder goes with that level.
+        Game.Start(0);
+        ResourceHelper.SpawnBlood(Vector3.zero);
         Game.Host("alice");
         Game.Do("press Zoom", "look 10 1.6 20", "click Fire");
         string screen = Program.Screen();
-        Assert.Contains("BulletHole(Clone) at (9.75, 1.6, 19.49)", screen);
+        Assert.Contains("FX Holder\n  BulletHole(Clone) at (9.75, 1.6, 19.49)", screen);
         Assert.Contains("played=1", screen);
         Assert.Contains("Tracer [FireLine]", screen);
 
