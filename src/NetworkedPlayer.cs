@@ -162,12 +162,11 @@ public class NetworkedPlayer : MonoBehaviour
     /// </summary>
     public void FireWeapon(RaycastHit hit)
     {
-        var otherPlayer = hit.transform;
+        var hitTransform = hit.transform;
         bool isHitConnected = false;
-        if(otherPlayer != null)
+        if(hitTransform != null)
         {
-            var root = otherPlayer.root;
-            var otherNetworkedPlayer = root.GetComponent<NetworkedPlayer>();
+            var otherNetworkedPlayer = hitTransform.root.GetComponent<NetworkedPlayer>();
             if(otherNetworkedPlayer != null && otherNetworkedPlayer.PlayerData.State == PlayerController.State.WAIT)
             {
                 if(IsMine && _killAnnouncemntPanel != null)
@@ -185,7 +184,7 @@ public class NetworkedPlayer : MonoBehaviour
         }
         // A bullet hole is spawned only when something was hit and no kill landed. A miss with no
         // hit sends a zero point and no hole.
-        _networkView.RPC("Fire", RPCMode.All, hit.point, hit.normal, otherPlayer != null && !isHitConnected);
+        _networkView.RPC("Fire", RPCMode.All, hit.point, hit.normal, hitTransform != null && !isHitConnected);
     }
 
     /// <summary>
