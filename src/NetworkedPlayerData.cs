@@ -124,7 +124,7 @@ public class NetworkedPlayerData : MonoBehaviour {
             // Only a changed state is pushed to the child PlayerController, which must be present.
             if(newState != State)
             {
-                State = (PlayerController.State)stateValue;
+                State = newState;
                 GetComponentInChildren<PlayerController>().CurrentState = State;
 
             }
