@@ -12,9 +12,9 @@ public class ScoreBoard : MonoBehaviour
 	/// </summary>
 	public void AddRow(string name, int killCount, int deathCount, Color color)
 	{
-		ScoreBoardRow board = (ScoreBoardRow)Instantiate(rowPrefab);
-		board.SetData(name, killCount, deathCount, color);
-		board.SetParent(_rect);
+		ScoreBoardRow row = (ScoreBoardRow)Instantiate(rowPrefab);
+		row.SetData(name, killCount, deathCount, color);
+		row.SetParent(_rect);
 	}
 
 	void Awake()
