@@ -67,8 +67,7 @@ public class NetworkServer : MonoBehaviour {
     private void EndRound() {
         // Scores holds one round's scores.
         Scores.Clear();
-        var playerData = FindObjectsOfType<NetworkedPlayerData>();
-        foreach (var data in playerData)
+        foreach (var data in FindObjectsOfType<NetworkedPlayerData>())
             Scores.Add(new PlayerScore(data.Name, data.Kills, data.Deaths, data.Color));
         Scores.Sort();
         NetworkManager.LoadLevel(2);

@@ -47,8 +47,7 @@ public class UIManager : MonoBehaviour
             return;
 
         TimeSpan ts = TimeSpan.FromSeconds(NetworkServer.Instance.RoundTimeRemain);
-        FirstPersonController fpc = FirstPersonController.Instance;
-        if(fpc.CurrentState == PlayerController.State.WAIT || SpectatorCamera.Instance.SpectatorTarget == null)
+        if(FirstPersonController.Instance.CurrentState == PlayerController.State.WAIT || SpectatorCamera.Instance.SpectatorTarget == null)
         {
             timeoutText.text = string.Format("{0:D2}:{1:D2}", ts.Minutes, ts.Seconds);
         }
