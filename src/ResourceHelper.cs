@@ -8,18 +8,17 @@ static public class ResourceHelper
     static private Transform _fxHolder;
 
     /// <summary>
-    /// Loads from Resources once on first use and makes one shared parent for all effects.
+    /// Loads from Resources once on first use.
     /// </summary>
     static ResourceHelper()
     {
         _bulletHolePrefab = Resources.Load<GameObject>("BulletHole");
         _bloodSpillPrefab = Resources.Load<GameObject>("Blood Spill");
-
-        _fxHolder = new GameObject("FX Holder").transform;
     }
 
     /// <summary>
-    /// The shared parent. A level load destroys it with the scene, so it is made anew.
+    /// The shared parent for all effects, made on first use and anew after a level load destroys it
+    /// with the scene.
     /// </summary>
     static private Transform FxHolder
     {
